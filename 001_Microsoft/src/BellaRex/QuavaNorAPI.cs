@@ -135,10 +135,10 @@ namespace BellaRex
         {
             Grant_Type = "password";
 
-            EndPoint = "https://pbx.voice-provider.example/ns-api/";
+            EndPoint = Properties.Settings.Default.QuavaNorApiEndPoint;
             EndPoint2 = "https://www.web-portal.example/app/";
 
-            EndPoint3 = "https://endpoint.auth-controller.example/ns-controller/?action=auth&";
+            EndPoint3 = Properties.Settings.Default.QuavaNorAuthEndPoint;
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace BellaRex
 
 		public QuavaNorFaxAPI2()
 		{
-			EndPoint = "https://api.instant-fax.com/v2/";
+			EndPoint = Properties.Settings.Default.QuavaNorFaxEndPoint;
 			API_KEY = "YOUR_API_KEY";
 			API_SECRET = "YOUR_API_SECRET";
 

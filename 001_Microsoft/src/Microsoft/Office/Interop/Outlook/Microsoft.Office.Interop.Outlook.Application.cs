@@ -1,0 +1,12 @@
+namespace Microsoft.Office.Interop.Outlook {
+    using System;
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+    
+    
+    [TypeIdentifier()]
+    [Guid("00063001-0000-0000-C000-000000000046")]
+    [ComImport()]
+    public interface Application : _Application {
+    }
+}
