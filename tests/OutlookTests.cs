@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -14,13 +15,16 @@ namespace BellaRex.Tests
     static class Office
     {
         public static readonly Host Host = Start();
+        public static string TokenAfterStart;
 
         static Host Start()
         {
             // A login saved by an earlier run.
             Settings.Default.skyToken = "saved";
             Settings.Default.Save();
-            return new Host(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "contacts.json"));
+            var host = new Host(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "contacts.json"));
+            TokenAfterStart = Settings.Default.skyToken;
+            return host;
         }
 
         public static string Run(string command) { return Host.Run(command); }
@@ -36,22 +40,37 @@ namespace BellaRex.Tests
             return output.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        /// <summary>Runs a command that opens a dialog, which act answers from a WinForms timer.</summary>
-        public static string Answer(string command, Action<Form> act)
+        /// <summary>
+        /// Runs a command whose dialogs are answered from a WinForms timer, in turn, by answers
+        /// (then closed); waits until count dialogs have opened. Returns each dialog's message.
+        /// </summary>
+        public static List<string> Answer(string command, int count, params Action<Form>[] answers)
         {
+            var seen = new List<Form>();
+            var texts = new List<string>();
             using (var timer = new Timer { Interval = 100 })
             {
                 timer.Tick += delegate
                 {
-                    var form = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                    var form = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !seen.Contains(f));
                     if (form == null)
                         return;
-                    timer.Stop();
-                    act(form);
+                    seen.Add(form);
+                    var message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    texts.Add(message != null ? (string)message.GetValue(form) : form.Text);
+                    var answer = seen.Count <= answers.Length ? answers[seen.Count - 1] : f => f.Close();
+                    form.Invoke(answer, form);
                 };
                 timer.Start();
-                return Run(command);
+                Assert.DoesNotContain("Exception", Run(command));
+                for (int wait = 0; texts.Count < count && wait < 300; wait++)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(50);
+                }
             }
+            Assert.Equal(count, texts.Count);
+            return texts;
         }
 
         public static object Static(Type type, string field)
@@ -78,7 +97,7 @@ namespace BellaRex.Tests
             var host = Office.Host;
             Assert.Same(host.Application, Office.Static(typeof(ThisAddIn), "thisOutlookApp"));
             Assert.NotNull(Office.Static(typeof(QuavaNorRibbon), "ribbon"));
-            Assert.Equal("", Settings.Default.skyToken);
+            Assert.Equal("", Office.TokenAfterStart);
 
             string[] ribbon = Office.Lines(Office.Run("ribbon"));
             Assert.Equal(host.CustomUI.Descendants().Count(e => e.Attribute("id") != null), ribbon.Length);
@@ -96,6 +115,8 @@ namespace BellaRex.Tests
             {
                 UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
             };
+            string home = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            start.EnvironmentVariables["HOME"] = home;
             using (var process = Process.Start(start))
             {
                 process.StandardInput.Write("toggle cbLog\nclick btnLogFile\nribbon\nquit\n");
@@ -103,7 +124,7 @@ namespace BellaRex.Tests
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
 
-                Assert.Contains("== notepad: " + Log.Filename, output);
+                Assert.Contains("== notepad: " + home + "/.local/share/SoltaRia/BellaRex.log", output);
                 Assert.Contains("DEBUG Log is now", output);
                 Assert.Contains("button btnCall: label=Call", output);
             }
@@ -177,12 +198,12 @@ namespace BellaRex.Tests
             Office.DialRules();
             Settings.Default.skyUsername = "support";
             string text = null;
-            Office.Answer("click btnDiagnose", form =>
+            Office.Answer("click btnDiagnose", 1, form =>
             {
                 text = ((Diagnose)form).textBox1.Text;
                 form.Close();
             });
-            Assert.Contains("Status: Offline", text);
+            Assert.Contains("Status: " + (Settings.Default.skyToken == "" ? "Offline" : "Online"), text);
             Assert.Contains("Username: support", text);
             Assert.Contains("Area code: 212", text);
             Assert.Contains("International prefix: 011", text);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Net;
-using System.Text;
-using System.Threading.Tasks;
 using System.Xml.Linq;
 using BellaRex.Properties;
 using Xunit;
@@ -52,34 +50,11 @@ namespace BellaRex.Tests
         [Fact]
         public void RestClientErrorPath()
         {
-            var listener = new HttpListener();
-            int port = new Random().Next(20000, 40000);
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Task.Run(() =>
-            {
-                while (listener.IsListening)
-                {
-                    var context = listener.GetContext();
-                    bool bad = context.Request.Url.AbsolutePath == "/bad";
-                    byte[] body = Encoding.UTF8.GetBytes(bad ? "{\"error\":\"wrong password\"}" : "ok");
-                    context.Response.StatusCode = bad ? 401 : 200;
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                }
-            });
-            try
-            {
-                string url = "http://127.0.0.1:" + port + "/";
-                Assert.Throws<WebException>(() => new RestClient(url + "bad").MakeRequest());
-                Assert.Equal("{\"error\":\"wrong password\"}", new RestClient(url + "bad").MakeRequest("", false));
-                Assert.Contains("401", new RestClient(url + "bad").MakeRequest2xx());
-                Assert.Equal("", new RestClient(url + "good") { Method = HttpVerb.POST, PostData = "a=1" }.MakeRequest2xx());
-            }
-            finally
-            {
-                listener.Close();
-            }
+            string auth = Phone.Server.Url + "ns-controller/?action=auth&username=alice&password=";
+            Assert.Throws<WebException>(() => new RestClient(auth + "wrong").MakeRequest());
+            Assert.Equal("{\"error\":\"Invalid username or password\"}", new RestClient(auth + "wrong").MakeRequest("", false));
+            Assert.Contains("401", new RestClient(Phone.Server.Url + "ns-api/") { Method = HttpVerb.POST, PostData = "object=call" }.MakeRequest2xx());
+            Assert.Equal("", new RestClient(auth + Phone.Password).MakeRequest2xx());
         }
 
         // The embedded interop types are hidden from other assemblies at compile time.

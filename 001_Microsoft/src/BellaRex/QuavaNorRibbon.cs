@@ -401,13 +401,14 @@ namespace BellaRex
 
                         if (cItem is ContactItem)
                             items.Add(cItem as ContactItem);
-                        else
+                        else if (System.Runtime.InteropServices.Marshal.IsComObject(cItem))
                             System.Runtime.InteropServices.Marshal.ReleaseComObject(cItem);
 
                         count++;
 
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(colItems);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(colItems))
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(colItems);
 
 
                 }
@@ -417,13 +418,13 @@ namespace BellaRex
                 }
                 finally
                 {
-                    if (colItems != null)
+                    if (colItems != null && System.Runtime.InteropServices.Marshal.IsComObject(colItems))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(colItems);
-                    if (myContacts != null)
+                    if (myContacts != null && System.Runtime.InteropServices.Marshal.IsComObject(myContacts))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(myContacts);
-                    if (olCustFolder != null)
+                    if (olCustFolder != null && System.Runtime.InteropServices.Marshal.IsComObject(olCustFolder))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(olCustFolder);
-                    if (nameSpace != null)
+                    if (nameSpace != null && System.Runtime.InteropServices.Marshal.IsComObject(nameSpace))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(nameSpace);
                 }
 
