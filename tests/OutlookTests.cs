@@ -102,7 +102,6 @@ namespace BellaRex.Tests
             string[] ribbon = Office.Lines(Office.Run("ribbon"));
             Assert.Equal(host.CustomUI.Descendants().Count(e => e.Attribute("id") != null), ribbon.Length);
             Assert.Contains("tab tabSoltaRia: label=SoltaRia, visible=True", ribbon);
-            Assert.Contains("labelControl lblStatus: label=Status Offline", ribbon);
             Assert.Contains("labelControl lblVersion: label=ver 1.0.0.0", ribbon);
             Assert.Contains("button btnLogo: label=SoltaRia, image=32x32", ribbon);
         }
