@@ -86,6 +86,7 @@ namespace BellaRex.Tests
             s.skyAreaCode = "212";
             s.skyInternatioanlPrefix = "011";
             s.skyDefaultDialLength = "11";
+            s.Save();
         }
     }
 

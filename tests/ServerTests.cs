@@ -11,7 +11,7 @@ using Xunit;
 
 namespace BellaRex.Tests
 {
-    /// <summary>The stand-in server, in-process on a free loopback port, with the add-in's endpoints on it.</summary>
+    /// <summary>The stand-in server, in-process on a free loopback port.</summary>
     static class Phone
     {
         public const string Password = "s3cret";
@@ -29,15 +29,15 @@ namespace BellaRex.Tests
             };
             var server = new Server(port, accounts, Path.Combine(Path.GetTempPath(), "outbox-" + port));
             server.Start();
-            Settings.Default["QuavaNorApiEndPoint"] = server.Url + "ns-api/";
-            Settings.Default["QuavaNorAuthEndPoint"] = server.Url + "ns-controller/?action=auth&";
-            Settings.Default["QuavaNorFaxEndPoint"] = server.Url + "v2/";
             return server;
         }
 
         public static void Login()
         {
-            Server.GetHashCode();
+            // Set each time, as Settings.Reload drops them.
+            Settings.Default["QuavaNorApiEndPoint"] = Server.Url + "ns-api/";
+            Settings.Default["QuavaNorAuthEndPoint"] = Server.Url + "ns-controller/?action=auth&";
+            Settings.Default["QuavaNorFaxEndPoint"] = Server.Url + "v2/";
             Office.DialRules();
             if (Settings.Default.skyToken != "")
                 Office.Run("click btnLogin");
