@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -46,12 +47,15 @@ namespace BellaRex.Tests
             Assert.Equal("", Office.Run("click btnLogin"));
         }
 
-        public static List<System.Collections.Specialized.NameValueCollection> Contacts
+        /// <summary>The account's contacts on the server.</summary>
+        public static List<NameValueCollection> Contacts
         {
             get
             {
-                List<System.Collections.Specialized.NameValueCollection> list;
-                return Server.Contacts.TryGetValue("101@example", out list) ? list : Server.Contacts["101@example"] = new List<System.Collections.Specialized.NameValueCollection>();
+                List<NameValueCollection> list;
+                if (!Server.Contacts.TryGetValue("101@example", out list))
+                    Server.Contacts["101@example"] = list = new List<NameValueCollection>();
+                return list;
             }
         }
 

@@ -71,7 +71,6 @@ namespace Outlook
         {
             var control = Com.New<RibbonControl>();
             control.Context = Application.ActiveExplorer();
-            control.Id = (string)element.Attribute("id");
             control.Tag = (string)element.Attribute("tag") ?? "";
             return control;
         }
@@ -178,9 +177,8 @@ namespace Outlook
         {
             var host = new Host(args[0]);
             Console.WriteLine("Outlook started with the add-in; type commands (help lists them).");
-            string line;
-            while (!host.Application.Quitting && (line = Console.ReadLine() ?? "quit") != null)
-                Console.Write(host.Run(line));
+            while (!host.Application.Quitting)
+                Console.Write(host.Run(Console.ReadLine() ?? "quit"));
         }
     }
 
@@ -188,7 +186,6 @@ namespace Outlook
     {
         public object Context { get; set; }
         public string Tag { get; set; }
-        public string Id { get; set; }
     }
 
     public class RibbonUI
