@@ -24,10 +24,9 @@ namespace BellaRex.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var accounts = new List<Account>
-            {
-                new Account { username = "alice", password = Password, user = "101", domain = "example", area_code = "212", fax_numbers = new[] { "12125550190", "12125550191" } }
-            };
+            // The account the start command serves (stubs/QuavaNorServer/accounts.json).
+            var accounts = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Account>>(
+                File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.json")));
             var server = new Server(port, accounts, Path.Combine(Path.GetTempPath(), "outbox-" + port));
             server.Start();
             return server;
