@@ -108,6 +108,12 @@ namespace BellaRex.Tests
             Office.Answer("click new_button_3", 1, form => { ((NumberForm)form).textBox1.Text = "12125550123"; Ok(form); });
             Assert.Equal("12125550123", Phone.Server.Calls.Last()["destination"]);
             Assert.NotEqual("", Settings.Default.skyToken);
+
+            // A process that finds the login saved but none in memory logs in again; a "+" is kept.
+            QuavaNorAPI.Token = null;
+            QuavaNorAPI.UserDomain = null;
+            Office.Answer("click btnCall", 2, form => { ((NumberForm)form).textBox1.Text = "+442079460958"; Ok(form); });
+            Assert.Equal("+442079460958", Phone.Server.Calls.Last()["destination"]);
         }
 
         [Fact]
@@ -135,6 +141,7 @@ namespace BellaRex.Tests
             Office.Run("select 2");
             Office.Answer("click btnAddContact", 1);
             Assert.Equal("ben.ortiz@example.com", Phone.Contacts.Single(c => c["first_name"] == "Ben")["email"]);
+            Assert.Equal("+44 20 7946 0958", Phone.Contacts.Single(c => c["first_name"] == "Ben")["work_phone"]);
         }
 
         [Fact]
@@ -170,12 +177,14 @@ namespace BellaRex.Tests
             {
                 var fax = (FileSelectForm)form;
                 Assert.Equal("12125550110", fax.textBox1.Text);
+                fax.textBox1.Text = "+12125550110";
                 callerIds = fax.comboBox1.Items.Cast<string>().ToArray();
                 fax.label3.Tag = file;
                 Ok(form);
             });
             Assert.Equal(new[] { "12125550190", "12125550191" }, callerIds);
-            Assert.Equal("Your fax request has been sent to 12125550110", dialogs[1]);
+            Assert.Equal("Your fax request has been sent to +12125550110", dialogs[1]);
+            Assert.Equal("+12125550110", Phone.Server.Faxes.Last()["to"]);
             Assert.Contains(Directory.GetFiles(Phone.Server.Outbox), f => f.EndsWith(Path.GetFileName(file)) && File.ReadAllText(f) == "fax page");
         }
 
@@ -186,11 +195,16 @@ namespace BellaRex.Tests
             string file = Path.GetTempFileName();
             var api = new QuavaNorFaxAPILegacy { EndPoint = Phone.Server.Url + "v1/" };
             Assert.Equal(new[] { "12125550190", "12125550191" }, api.GetNumberList());
-            Assert.True(api.Send("12125550110", file, "12125550190", "example"));
+            Assert.True(api.Send("+12125550110", file, "12125550190", "example"));
             Assert.Contains(Directory.GetFiles(Phone.Server.Outbox), f => f.EndsWith(Path.GetFileName(file)));
+            Assert.Equal("+12125550110", Phone.Server.Faxes.Last()["to"]);
 
             api.API_KEY = "wrong";
             Assert.Empty(api.GetNumberList());
+            Assert.False(api.Send("12125550110", file, "12125550190", "example"));
+
+            // The service unreachable.
+            api.EndPoint = "http://127.0.0.1:1/v1/";
             Assert.False(api.Send("12125550110", file, "12125550190", "example"));
         }
     }

@@ -29,6 +29,8 @@ namespace QuavaNorServer
         public readonly string Outbox;
         /// <summary>Each call placed: uid, callid, destination, domain.</summary>
         public readonly List<NameValueCollection> Calls = new List<NameValueCollection>();
+        /// <summary>Each fax sent: its query (to, caller_id, billing_identifier).</summary>
+        public readonly List<NameValueCollection> Faxes = new List<NameValueCollection>();
         /// <summary>Contacts by user@domain, each the fields that were posted.</summary>
         public readonly Dictionary<string, List<NameValueCollection>> Contacts = new Dictionary<string, List<NameValueCollection>>();
         readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
@@ -163,6 +165,7 @@ namespace QuavaNorServer
             string file = Path.Combine(Outbox, Guid.NewGuid().ToString("N") + "-" + Path.GetFileName(part.Headers.ContentDisposition.FileName.Trim('"')));
             Directory.CreateDirectory(Outbox);
             File.WriteAllBytes(file, part.ReadAsByteArrayAsync().Result);
+            lock (Faxes) Faxes.Add(query);
             Console.WriteLine("fax to {0} caller_id {1} billing_identifier {2} file {3}", query["to"], query["caller_id"], query["billing_identifier"], file);
             Reply(context, 200, Json(new { success = true, message = "Fax to " + query["to"] + " queued" }));
         }

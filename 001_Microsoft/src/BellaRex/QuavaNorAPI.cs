@@ -9,8 +9,8 @@ namespace BellaRex
 {
     /// <summary>
     /// Client for the phone service's API. Token and UserDomain are static, so every instance
-    /// shares one login. The token, user and domain are also saved in settings so later calls can
-    /// skip those steps.
+    /// shares one login. The token, user and domain are also saved in settings so later calls in
+    /// the same process can skip those steps.
     /// </summary>
     public class QuavaNorAPI
     {
@@ -50,7 +50,7 @@ namespace BellaRex
                 Properties.Settings.Default.Save();
             }
 
-            if (string.IsNullOrEmpty(Properties.Settings.Default.skyToken))
+            if (Token == null || string.IsNullOrEmpty(Properties.Settings.Default.skyToken))
             {
                 var loginResult = QuavaNorAPI.GetToken(Properties.Settings.Default.skyUsername, Properties.Settings.Default.skyPassword);
 
@@ -70,7 +70,7 @@ namespace BellaRex
             }
 
             // User and domain are fetched together; if either is missing, both are fetched again.
-            if (string.IsNullOrEmpty(Properties.Settings.Default.skyUser) ||
+            if (UserDomain == null || string.IsNullOrEmpty(Properties.Settings.Default.skyUser) ||
                 string.IsNullOrEmpty(Properties.Settings.Default.skyDomain))
             {
                 var userDomain = QuavaNorAPI.GetUserDomain(Properties.Settings.Default.skyUsername);
@@ -153,8 +153,8 @@ namespace BellaRex
         }
 
         /// <summary>
-        /// Returns the static Token, or null if anything throws. An empty reply leaves Token as it
-        /// was, possibly from an earlier login, and returns that.
+        /// Returns the static Token, or null if anything throws or the reply is empty. An empty
+        /// reply leaves Token as it was.
         /// </summary>
         public TokenResponse GetToken(string userName,string passWord)
         {
@@ -182,6 +182,7 @@ namespace BellaRex
                 else
                 {
                     Log.Instance.Debug(string.Format("GetToken Response is NULL, userName {0}", userName));
+                    return null;
                 }
                 return Token;
             }
@@ -241,7 +242,7 @@ namespace BellaRex
             rClient.ContentType = "application/x-www-form-urlencoded";
 
             rClient.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + Token.access_token);
-            rClient.PostData = string.Format("action=call&object=call&uid={0}&callid={1}&destination={2}&domain={3}", UserDomain.user + "@" + UserDomain.domain, callId,destiNation, domain);
+            rClient.PostData = string.Format("action=call&object=call&uid={0}&callid={1}&destination={2}&domain={3}", UserDomain.user + "@" + UserDomain.domain, callId, WebUtility.UrlEncode(destiNation), domain);
 
             Log.Instance.Debug(string.Format("Call Post Data {0}", rClient.PostData));
 
@@ -284,19 +285,19 @@ namespace BellaRex
             rClient.ContentType = "application/x-www-form-urlencoded";
             rClient.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + Token.access_token);
 
-            rClient.PostData = string.Format("action=create&object=contact&domain={0}&user={1}&first_name={2}&last_name={3}", domain, user, first_name, last_name);
+            rClient.PostData = string.Format("action=create&object=contact&domain={0}&user={1}&first_name={2}&last_name={3}", domain, user, WebUtility.UrlEncode(first_name), WebUtility.UrlEncode(last_name));
 
             if (!string.IsNullOrEmpty(home_phone))
-                rClient.PostData += "&home_phone=" + home_phone;
+                rClient.PostData += "&home_phone=" + WebUtility.UrlEncode(home_phone);
 
             if (!string.IsNullOrEmpty(cell_phone))
-                rClient.PostData += "&cell_phone=" + cell_phone;
+                rClient.PostData += "&cell_phone=" + WebUtility.UrlEncode(cell_phone);
 
             if (!string.IsNullOrEmpty(work_phone))
-                rClient.PostData += "&work_phone=" + work_phone;
+                rClient.PostData += "&work_phone=" + WebUtility.UrlEncode(work_phone);
 
             if (!string.IsNullOrEmpty(email))
-                rClient.PostData += "&email=" + email;
+                rClient.PostData += "&email=" + WebUtility.UrlEncode(email);
 
             Log.Instance.Debug(string.Format("ContactCreate Post Data {0}", rClient.PostData));
 
@@ -320,19 +321,19 @@ namespace BellaRex
             rClient.ContentType = "application/x-www-form-urlencoded";
             rClient.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + Token.access_token);
 
-            rClient.PostData = string.Format("action=update&object=contact&domain={0}&user={1}&first_name={2}&last_name={3}", domain,user, first_name, last_name);
+            rClient.PostData = string.Format("action=update&object=contact&domain={0}&user={1}&first_name={2}&last_name={3}", domain,user, WebUtility.UrlEncode(first_name), WebUtility.UrlEncode(last_name));
 
             if (!string.IsNullOrEmpty(home_phone))
-                rClient.PostData += "&home_phone=" + home_phone;
+                rClient.PostData += "&home_phone=" + WebUtility.UrlEncode(home_phone);
 
             if (!string.IsNullOrEmpty(cell_phone))
-                rClient.PostData += "&cell_phone=" + cell_phone;
+                rClient.PostData += "&cell_phone=" + WebUtility.UrlEncode(cell_phone);
 
             if (!string.IsNullOrEmpty(work_phone))
-                rClient.PostData += "&work_phone=" + work_phone;
+                rClient.PostData += "&work_phone=" + WebUtility.UrlEncode(work_phone);
 
             if (!string.IsNullOrEmpty(email))
-                rClient.PostData += "&email=" + email;
+                rClient.PostData += "&email=" + WebUtility.UrlEncode(email);
 
             Log.Instance.Debug(string.Format("ContactUpdate Post Data {0}", rClient.PostData));
             

@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 
 namespace BellaRex
@@ -135,9 +136,8 @@ namespace BellaRex
 
 						Log.Instance.Debug(String.Format("Uploading for fax request to {0} callerId {1} billingIdentifier {2} actionUrl {3}", toNumber, callerId, billingIdentifier, actionUrl));
 
-						// Query values are not URL-encoded; a "+" in toNumber or callerId would
-						// arrive as a space.
-						actionUrl = String.Format("{0}?api_key={1}&api_secret={2}&to={3}&caller_id={4}&billing_identifier={5}", actionUrl, API_KEY, API_SECRET, toNumber, callerId, billingIdentifier);
+						// Query values are URL-encoded, so a "+" in toNumber or callerId arrives as sent.
+						actionUrl = String.Format("{0}?api_key={1}&api_secret={2}&to={3}&caller_id={4}&billing_identifier={5}", actionUrl, API_KEY, API_SECRET, WebUtility.UrlEncode(toNumber), WebUtility.UrlEncode(callerId), WebUtility.UrlEncode(billingIdentifier));
 
 						HttpResponseMessage response = client.PostAsync(EndPoint + actionUrl, formData).Result;
 						if (!response.IsSuccessStatusCode)

@@ -39,7 +39,7 @@ namespace BellaRex
             {
                 string response = Upload(toNumber, stream, callerId, billingIdentifier, new FileInfo(filePath).Name, "send");
 
-                if (string.IsNullOrEmpty(response))
+                if (string.IsNullOrEmpty(response) || response == "Error")
                     Result = false;
                 else
                 {
@@ -131,7 +131,7 @@ namespace BellaRex
 
                         Log.Instance.Debug(string.Format("Uploading for fax request to {0} callerId {1} billingIdentifier {2} actionUrl {3}", toNumber, callerId, billingIdentifier, actionUrl));
 
-                        actionUrl = string.Format("{0}?api_key={1}&api_secret={2}&to={3}&caller_id={4}&billing_identifier={5}", actionUrl, API_KEY, API_SECRET, toNumber, callerId, billingIdentifier);
+                        actionUrl = string.Format("{0}?api_key={1}&api_secret={2}&to={3}&caller_id={4}&billing_identifier={5}", actionUrl, API_KEY, API_SECRET, WebUtility.UrlEncode(toNumber), WebUtility.UrlEncode(callerId), WebUtility.UrlEncode(billingIdentifier));
                         
                         HttpResponseMessage response = client.PostAsync(EndPoint + actionUrl, formData).Result;
 

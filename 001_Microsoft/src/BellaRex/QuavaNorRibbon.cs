@@ -409,6 +409,7 @@ namespace BellaRex
                     }
                     if (System.Runtime.InteropServices.Marshal.IsComObject(colItems))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(colItems);
+                    colItems = null;
 
 
                 }
@@ -641,7 +642,8 @@ namespace BellaRex
             string countryCode = BellaRex.Properties.Settings.Default.skyCountryCode;
             string internationalPrefix = BellaRex.Properties.Settings.Default.skyInternatioanlPrefix;
             int defaultDialLength = 11;
-            int.TryParse(BellaRex.Properties.Settings.Default.skyDefaultDialLength, out defaultDialLength);
+            if (!int.TryParse(BellaRex.Properties.Settings.Default.skyDefaultDialLength, out defaultDialLength))
+                defaultDialLength = 11;
 
             //APPLY CALLER RULE 
             if (businessNumber.Length == 7 && BellaRex.Properties.Settings.Default.skyCountryCode == "1") // 1234567 
@@ -698,7 +700,7 @@ namespace BellaRex
                 {
 
 
-                    if (string.IsNullOrEmpty(Properties.Settings.Default.skyUser) || string.IsNullOrEmpty(Properties.Settings.Default.skyDomain))
+                    if (QuavaNorAPI.UserDomain == null || string.IsNullOrEmpty(Properties.Settings.Default.skyUser) || string.IsNullOrEmpty(Properties.Settings.Default.skyDomain))
                     {
                         var userDomain = api.GetUserDomain(Properties.Settings.Default.skyUsername);
                         if (userDomain != null)
