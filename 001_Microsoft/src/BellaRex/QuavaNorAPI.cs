@@ -17,7 +17,7 @@ namespace BellaRex
         public string Client_id { get; set; }
         public string Client_Secret { get; set; }
         public string Grant_Type { get; set; }
-        private string EndPoint3;
+        private string AuthEndPoint;
         /// <summary>
         /// Set only by GetToken. Every request method reads access_token from here, so GetToken
         /// must have succeeded first or they throw.
@@ -37,13 +37,13 @@ namespace BellaRex
         {
             Log.Instance.Debug(string.Format("Request calling Number {0}", phoneNumber));
 
-            QuavaNorAPI QuavaNorAPI = new QuavaNorAPI();
+            QuavaNorAPI api = new QuavaNorAPI();
 
             // ExpireAt is set only on a token obtained in this process. Once it has passed, token,
             // user and domain are all cleared so that both steps below run again.
             if (Token != null && !string.IsNullOrEmpty(Token.access_token) && Token.ExpireAt < DateTime.Now)
             {
-                Log.Instance.Debug(string.Format("Token expired, trying clearing."));
+                Log.Instance.Debug("Token expired, trying clearing.");
                 Properties.Settings.Default.skyToken = string.Empty;
                 Properties.Settings.Default.skyUser = string.Empty;
                 Properties.Settings.Default.skyDomain = string.Empty;
@@ -52,7 +52,7 @@ namespace BellaRex
 
             if (Token == null || string.IsNullOrEmpty(Properties.Settings.Default.skyToken))
             {
-                var loginResult = QuavaNorAPI.GetToken(Properties.Settings.Default.skyUsername, Properties.Settings.Default.skyPassword);
+                var loginResult = api.GetToken(Properties.Settings.Default.skyUsername, Properties.Settings.Default.skyPassword);
 
                 if (loginResult == null)
                     return false;
@@ -65,7 +65,7 @@ namespace BellaRex
             // the saved value is checked again.
             if (string.IsNullOrEmpty(Properties.Settings.Default.skyToken))
             {
-                Log.Instance.Warning(string.Format("Unable to login in API."));
+                Log.Instance.Warning("Unable to login in API.");
                 return false;
             }
 
@@ -73,7 +73,7 @@ namespace BellaRex
             if (UserDomain == null || string.IsNullOrEmpty(Properties.Settings.Default.skyUser) ||
                 string.IsNullOrEmpty(Properties.Settings.Default.skyDomain))
             {
-                var userDomain = QuavaNorAPI.GetUserDomain(Properties.Settings.Default.skyUsername);
+                var userDomain = api.GetUserDomain(Properties.Settings.Default.skyUsername);
 
                 if (userDomain == null)
                     return false;
@@ -85,7 +85,7 @@ namespace BellaRex
 
             if (string.IsNullOrEmpty(Properties.Settings.Default.skyUser))
             {
-                Log.Instance.Warning(string.Format("Domain or User is not fetched from API."));
+                Log.Instance.Warning("Domain or User is not fetched from API.");
                 return false;
             }
 
@@ -102,17 +102,16 @@ namespace BellaRex
                 // fresh id.
                 string callId = Guid.NewGuid().ToString().Replace("-", "");
 
-                QuavaNorAPI objQuavaNorAPI2 = QuavaNorAPI;
                 // Origination is the part before '@', so "101@example" gives "101". With no '@',
                 // the whole user is used.
-                string[] resultSplit2 = UserDomain.user.Split('@');
+                string[] userParts = UserDomain.user.Split('@');
 
-                result = objQuavaNorAPI2.Call(
+                result = api.Call(
                     Properties.Settings.Default.skyUsername,
                     callId,
                     phoneNumber,
                     Properties.Settings.Default.skyDomain,
-                    resultSplit2[0]
+                    userParts[0]
                 );
             }
             catch (Exception ex)
@@ -136,13 +135,13 @@ namespace BellaRex
             Grant_Type = "password";
 
             EndPoint = Properties.Settings.Default.QuavaNorApiEndPoint;
-            EndPoint2 = "https://www.web-portal.example/app/";
+            PortalEndPoint = "https://www.web-portal.example/app/";
 
-            EndPoint3 = Properties.Settings.Default.QuavaNorAuthEndPoint;
+            AuthEndPoint = Properties.Settings.Default.QuavaNorAuthEndPoint;
         }
 
         /// <summary>
-        /// This constructor sets only EndPoint; EndPoint2 and EndPoint3 stay null.
+        /// This constructor sets only EndPoint; PortalEndPoint and AuthEndPoint stay null.
         /// </summary>
         public QuavaNorAPI(string client_id, string client_secret, string grant_type, string endpoint)
         {
@@ -156,25 +155,25 @@ namespace BellaRex
         /// Returns the static Token, or null if anything throws or the reply is empty. An empty
         /// reply leaves Token as it was.
         /// </summary>
-        public TokenResponse GetToken(string userName,string passWord)
+        public TokenResponse GetToken(string userName,string password)
         {
             try
             {
                 Log.Instance.Debug(string.Format("Request GetToken userName {0}", userName));
 
                 // The password is URL-escaped so characters such as & or = cannot break the query.
-                var client3 = new RestClient(EndPoint3 + "username=" + userName + "&password=" + Uri.EscapeDataString(passWord));
-                client3.Method = HttpVerb.GET;
-                client3.ContentType = "text/html";
-                var response3 = client3.MakeRequest("", false);
+                var client = new RestClient(AuthEndPoint + "username=" + userName + "&password=" + Uri.EscapeDataString(password));
+                client.Method = HttpVerb.GET;
+                client.ContentType = "text/html";
+                var response = client.MakeRequest("", false);
 
                 Log.Instance.Debug(string.Format("GetToken Response received for userName:{0}", userName));
 
-                if (!string.IsNullOrEmpty(response3))
+                if (!string.IsNullOrEmpty(response))
                 {
                     System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
 
-                    Token = serializer.Deserialize<TokenResponse>(response3);
+                    Token = serializer.Deserialize<TokenResponse>(response);
                     // Expiry is set locally, 50 minutes after receipt, and is not read from the
                     // reply. Call logs in again once it has passed.
                     Token.ExpireAt = DateTime.Now.AddMinutes(50);
@@ -195,7 +194,7 @@ namespace BellaRex
         }
 
         public string EndPoint { get; set; }
-        public string EndPoint2 { get; set; }
+        public string PortalEndPoint { get; set; }
 
         /// <summary>
         /// Needs Token to be set. The reply is XML with area_code, domain and user under
@@ -232,17 +231,17 @@ namespace BellaRex
         /// The uid is UserDomain's user@domain, so "101" and "example" give "101@example". Returns
         /// whatever MakeRequest2xx gives back; the static Call counts an empty string as success.
         /// </summary>
-        public string Call(string userName, string callId,string destiNation, string domain, string origination)
+        public string Call(string userName, string callId,string destination, string domain, string origination)
         {
             
-            Log.Instance.Debug(string.Format("Call userName:{0}, callId:{1}, destiNation:{2} origination:{3}",userName,callId, destiNation, origination));
+            Log.Instance.Debug(string.Format("Call userName:{0}, callId:{1}, destiNation:{2} origination:{3}",userName,callId, destination, origination));
             
             RestClient rClient = new RestClient(EndPoint);
             rClient.Method = HttpVerb.POST;
             rClient.ContentType = "application/x-www-form-urlencoded";
 
             rClient.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + Token.access_token);
-            rClient.PostData = string.Format("action=call&object=call&uid={0}&callid={1}&destination={2}&domain={3}", UserDomain.user + "@" + UserDomain.domain, callId, WebUtility.UrlEncode(destiNation), domain);
+            rClient.PostData = string.Format("action=call&object=call&uid={0}&callid={1}&destination={2}&domain={3}", UserDomain.user + "@" + UserDomain.domain, callId, WebUtility.UrlEncode(destination), domain);
 
             Log.Instance.Debug(string.Format("Call Post Data {0}", rClient.PostData));
 
