@@ -59,7 +59,7 @@ namespace BellaRex
 
         public bool IsLoginGetPressed(Microsoft.Office.Core.IRibbonControl control)
         {
-            return (System.String.IsNullOrEmpty(Properties.Settings.Default.skyToken) ? false : true);
+            return !System.String.IsNullOrEmpty(Properties.Settings.Default.skyToken);
         }
 
         public string LoginGetLabel(Microsoft.Office.Core.IRibbonControl control)
@@ -101,25 +101,18 @@ namespace BellaRex
 
         public string GetQuavaNorContactDialerLabel(Microsoft.Office.Core.IRibbonControl control)
         {
-            string Business = "";
+            string businessNumber = "";
             var sel = Globals.ThisAddIn.Application.ActiveExplorer().Selection;
             if (sel.Count == 1)
             {
                 ContactItem contact = sel[1] as ContactItem;
                 if (contact != null)
                 {
-                    Business = CallingRule(contact.BusinessTelephoneNumber);
+                    businessNumber = CallingRule(contact.BusinessTelephoneNumber);
 
                 }
             }
-            else
-            {
-                if (control.Context is Inspector)
-                {
-                    Inspector inspector = control.Context as Inspector;
-                }
-            }
-            return "Call " + Business;
+            return "Call " + businessNumber;
         }
         public void eb_Password_Changed(Microsoft.Office.Core.IRibbonControl control, string newText)
         {
@@ -177,8 +170,6 @@ namespace BellaRex
             var sel = Globals.ThisAddIn.Application.ActiveExplorer().Selection;
             if (sel.Count == 1)
             {
-                List<string> lstFaxNumbers = new List<string>();
-
                 ContactItem contact = sel[1] as ContactItem;
                 if (contact != null)
                 {
@@ -256,17 +247,9 @@ namespace BellaRex
 
                     for (int i = 0; i < numbersFinal.Count; i++)
                     {
-                        var aux = numbersFinal[i];
-                        string authdefaultContextUser = aux.Value;
-                        menu += "<button id=\"new_button_" + (++index) + "\" label=\"" + aux.Key + " " + authdefaultContextUser + "\" onAction=\"QuavaNorContactDialerDynamicClick\" tag=\"" + authdefaultContextUser + "\" />";
+                        var number = numbersFinal[i];
+                        menu += "<button id=\"new_button_" + (++index) + "\" label=\"" + number.Key + " " + number.Value + "\" onAction=\"QuavaNorContactDialerDynamicClick\" tag=\"" + number.Value + "\" />";
                     }
-                }
-            }
-            else
-            {
-                if (control.Context is Inspector)
-                {
-                    Inspector inspector = control.Context as Inspector;
                 }
             }
             menu += @"</menu>";
@@ -357,7 +340,7 @@ namespace BellaRex
             if (pressed)
                 Log.Instance.Debug("Log is now enabled.");
         }
-        public void onSynchronizeAction(Microsoft.Office.Core.IRibbonControl contro)
+        public void onSynchronizeAction(Microsoft.Office.Core.IRibbonControl control)
         {
 
 
@@ -382,7 +365,6 @@ namespace BellaRex
             {
                 List<ContactItem> items = null;
                 Microsoft.Office.Interop.Outlook.Items colItems = null;
-                Microsoft.Office.Interop.Outlook.MAPIFolder olCustFolder = null;
                 Microsoft.Office.Interop.Outlook.NameSpace nameSpace = null;
                 Microsoft.Office.Interop.Outlook.MAPIFolder myContacts = null;
                 object cItem = null;
@@ -423,8 +405,6 @@ namespace BellaRex
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(colItems);
                     if (myContacts != null && System.Runtime.InteropServices.Marshal.IsComObject(myContacts))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(myContacts);
-                    if (olCustFolder != null && System.Runtime.InteropServices.Marshal.IsComObject(olCustFolder))
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(olCustFolder);
                     if (nameSpace != null && System.Runtime.InteropServices.Marshal.IsComObject(nameSpace))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(nameSpace);
                 }
@@ -462,26 +442,26 @@ namespace BellaRex
             }
         }
 
-        public static void UpdateContactInner(ContactItem item, QuavaNorAPI api, ContactsList ct = null, bool hideBox = false)
+        public static void UpdateContactInner(ContactItem item, QuavaNorAPI api, ContactsList contacts = null, bool hideBox = false)
         {
             if (item != null)
             {
                 try
                 {
-                    if (ct == null)
+                    if (contacts == null)
                     {
                         string apiRes = api.ContactGet(Properties.Settings.Default.skyDomain, Properties.Settings.Default.skyUsername);
                         XmlSerializer serializer = new XmlSerializer(typeof(ContactsList));
                         using (TextReader reader = new StringReader(apiRes))
                         {
-                            ct = (ContactsList)serializer.Deserialize(reader);
+                            contacts = (ContactsList)serializer.Deserialize(reader);
 
                         }
                     }
 
 
 
-                    var first = ct.Contact.Where(p => p.First_name == item.FirstName && p.Last_name == item.LastName).FirstOrDefault();
+                    var first = contacts.Contact.Where(p => p.First_name == item.FirstName && p.Last_name == item.LastName).FirstOrDefault();
 
                     #region Email
                     string ContactEmail = item.Email1Address;
@@ -554,8 +534,6 @@ namespace BellaRex
             var sel = Globals.ThisAddIn.Application.ActiveExplorer().Selection;
             if (sel.Count == 1)
             {
-                Dictionary<string, string> numbers = new Dictionary<string, string>();
-
                 ContactItem contact = sel[1] as ContactItem;
                 UpdateContactInner(contact, api, null, false);
 
@@ -573,13 +551,12 @@ namespace BellaRex
             {
                 appliedNumber = fileSelectForm.textBox1.Text;
                 string caller_id = fileSelectForm.comboBox1.SelectedValue as string;
-                string fp = fileSelectForm.label3.Tag as string;
+                string filePath = fileSelectForm.label3.Tag as string;
                 var api = new QuavaNorFaxAPI2();
 
-                var result = System.Threading.Tasks.Task.Factory.StartNew(() => api.Send(appliedNumber, fp, caller_id, Properties.Settings.Default.skyDomain, Properties.Settings.Default.skyUser));
-                result.ContinueWith((task) => {
-                    var result1 = task.Result;
-                    if (result1)
+                var sendTask = System.Threading.Tasks.Task.Factory.StartNew(() => api.Send(appliedNumber, filePath, caller_id, Properties.Settings.Default.skyDomain, Properties.Settings.Default.skyUser));
+                sendTask.ContinueWith((task) => {
+                    if (task.Result)
                         MessageBox.Show(string.Format("Your fax request has been sent to {0}", appliedNumber), "SoltaRia");
                     else
                         MessageBox.Show("There is an error occured while making request.", "SoltaRia");
@@ -634,46 +611,46 @@ namespace BellaRex
             }
         }
         static Regex digitsOnly = new Regex(@"[^+\d]");
-        public static string CallingRule(string businessNumber)
+        public static string CallingRule(string number)
         {
-            businessNumber = digitsOnly.Replace(businessNumber, "");
-            if (string.IsNullOrEmpty(businessNumber))
+            number = digitsOnly.Replace(number, "");
+            if (string.IsNullOrEmpty(number))
                 return string.Empty;
             string countryCode = BellaRex.Properties.Settings.Default.skyCountryCode;
             string internationalPrefix = BellaRex.Properties.Settings.Default.skyInternatioanlPrefix;
-            int defaultDialLength = 11;
+            int defaultDialLength;
             if (!int.TryParse(BellaRex.Properties.Settings.Default.skyDefaultDialLength, out defaultDialLength))
                 defaultDialLength = 11;
 
             //APPLY CALLER RULE 
-            if (businessNumber.Length == 7 && BellaRex.Properties.Settings.Default.skyCountryCode == "1") // 1234567 
+            if (number.Length == 7 && countryCode == "1") // 1234567 
             {
-                businessNumber = string.Format("{0}{1}{2}", BellaRex.Properties.Settings.Default.skyCountryCode, BellaRex.Properties.Settings.Default.skyAreaCode, businessNumber);
+                number = string.Format("{0}{1}{2}", countryCode, BellaRex.Properties.Settings.Default.skyAreaCode, number);
             }
-            else if (businessNumber.Length == 10 && BellaRex.Properties.Settings.Default.skyCountryCode == "1")//1239998888
+            else if (number.Length == 10 && countryCode == "1")//1239998888
             {
-                businessNumber = string.Format("{0}{1}", BellaRex.Properties.Settings.Default.skyCountryCode, businessNumber);
+                number = string.Format("{0}{1}", countryCode, number);
             }
 
-            else if (BellaRex.Properties.Settings.Default.skyCountryCode != "1" && businessNumber.Length < defaultDialLength)
+            else if (countryCode != "1" && number.Length < defaultDialLength)
             {
-                businessNumber = string.Format("{0}{1}", BellaRex.Properties.Settings.Default.skyCountryCode, businessNumber);
+                number = string.Format("{0}{1}", countryCode, number);
             }
-            else if (businessNumber.StartsWith("+"))
+            else if (number.StartsWith("+"))
             {
 
-                int skyCountryCodeLength = BellaRex.Properties.Settings.Default.skyCountryCode.Length;
+                int countryCodeLength = countryCode.Length;
 
-                if (businessNumber.Substring(1, skyCountryCodeLength) != BellaRex.Properties.Settings.Default.skyCountryCode)
+                if (number.Substring(1, countryCodeLength) != countryCode)
                 {
-                    businessNumber = businessNumber.Replace("+", BellaRex.Properties.Settings.Default.skyInternatioanlPrefix);
+                    number = number.Replace("+", internationalPrefix);
                 }
-                else if (businessNumber.Substring(1, skyCountryCodeLength) == BellaRex.Properties.Settings.Default.skyCountryCode)
+                else if (number.Substring(1, countryCodeLength) == countryCode)
                 {
-                    businessNumber = businessNumber.Replace("+", "");
+                    number = number.Replace("+", "");
                 }
             }
-            return businessNumber;
+            return number;
 
         }
         public void QuavaNorSaveConfigClick(Microsoft.Office.Core.IRibbonControl control)
