@@ -44,14 +44,14 @@ namespace BellaRex
 				{
 					// A body that is not JSON throws here; unlike Upload, nothing in Send catches
 					// it.
-					JObject rp = JObject.Parse(result);
+					JObject reply = JObject.Parse(result);
 
 					// A missing "success" field reads as false, so the send counts as failed.
-					if (rp.Value<bool>("success"))
+					if (reply.Value<bool>("success"))
 					{
 						rc = true;
 						Log.Instance.Debug(
-							String.Format("Fax has been sent with message {0}", rp.Value<string>("message"))
+							String.Format("Fax has been sent with message {0}", reply.Value<string>("message"))
 							);
 					}
 				}

@@ -34,26 +34,26 @@ namespace BellaRex
         /// </summary>
         public bool Send(string toNumber, string filePath, string callerId, string billingIdentifier)
         {
-            bool Result = false;
+            bool sent = false;
             using (Stream stream = File.OpenRead(filePath))
             {
                 string response = Upload(toNumber, stream, callerId, billingIdentifier, new FileInfo(filePath).Name, "send");
 
                 if (string.IsNullOrEmpty(response) || response == "Error")
-                    Result = false;
+                    sent = false;
                 else
                 {
-                    JObject job = JObject.Parse(response);
+                    JObject reply = JObject.Parse(response);
 
-                    if (job.Value<bool>("success"))
+                    if (reply.Value<bool>("success"))
                     {
-                        Result = true;
-                        Log.Instance.Debug(string.Format("Fax has been sent with message {0}", job.Value<string>("message")));
+                        sent = true;
+                        Log.Instance.Debug(string.Format("Fax has been sent with message {0}", reply.Value<string>("message")));
                     }
                 }
             }
 
-            return Result;
+            return sent;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace BellaRex
         /// </summary>
         public string[] GetNumberList(string actionUrl = "numberList")
         {
-            List<string> it = new List<string>();
+            List<string> numbers = new List<string>();
             try
             {
                 using (var client = new System.Net.Http.HttpClient())
@@ -86,21 +86,21 @@ namespace BellaRex
                     Log.Instance.Debug(string.Format("numberList Response {0}", result));
 
                     if (result == "false")
-                        return it.ToArray();
+                        return numbers.ToArray();
 
-                    JObject job = JObject.Parse(result);
+                    JObject reply = JObject.Parse(result);
 
-                    if (job.Value<bool>("success"))
+                    if (reply.Value<bool>("success"))
                     {
-                        JArray temp = job.Value<JArray>("data");
-                        foreach (JObject obj in temp)
+                        JArray data = reply.Value<JArray>("data");
+                        foreach (JObject row in data)
                         {
-                            it.Add(obj.Value<string>("number"));
+                            numbers.Add(row.Value<string>("number"));
                         }
 
                         // A successful reply with no numbers still gives a one-element array.
-                        if (it.Count == 0)
-                            it.Add("00000000000");
+                        if (numbers.Count == 0)
+                            numbers.Add("00000000000");
                     }
                 
                 }
@@ -110,7 +110,7 @@ namespace BellaRex
                 Log.Instance.Error(ex.Message);
             }
 
-            return it.ToArray();
+            return numbers.ToArray();
         }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace BellaRex
                             return "Error";
                         }
 
-                        var result = response.Content.ReadAsStringAsync().Result; ;
+                        var result = response.Content.ReadAsStringAsync().Result;
 
                         Log.Instance.Debug(string.Format("faxRequest Response {0}", result));
 
